@@ -122,8 +122,9 @@ public class PlayerController : MonoBehaviour
 
         if (isSlowed)
         {
-            // A resumed slow only runs the timer; MoveSpeed is not lowered here, so the hero moves
-            // at full speed until it ends.
+            // A resumed slow lowers the speed as SlowEffect does, then runs the timer anew.
+            MoveSpeed = slowedSpeed;
+            animator.speed = 0.5f;
             StartCoroutine(ResetSlowEffect());
         }
 
@@ -344,10 +345,8 @@ public class PlayerController : MonoBehaviour
     {
         if (boxCollider.IsTouchingLayers(LayerMask.GetMask("Spikes")))
         {
-            // Health is zeroed so the Update check also fires; Die can thus run twice in the
-            // touching frame.
+            // Health is zeroed so the one check in Update calls Die.
             currentHealth = 0f;
-            Die();
         }
     }
 
@@ -401,7 +400,7 @@ public class PlayerController : MonoBehaviour
                 climbAudioSource.Stop();
             }
 
-            animator.speed = 1f;
+            animator.speed = isSlowed ? 0.5f : 1f;
         }
     }
 
@@ -442,6 +441,8 @@ public class PlayerController : MonoBehaviour
         animator.speed = 1f;
         effect.SetSlowed(false);
         isSlowed = false;
+        GameManager.Instance.isSlowed = false;
+        GameManager.Instance.SavePlayerData();
     }
 
     void Poisoned()

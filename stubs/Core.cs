@@ -93,7 +93,7 @@ namespace UnityEngine
         /// What `show` prints of the component: its public fields of plain values.
         /// </summary>
         internal virtual string Describe() => GetType().Name + "{" + string.Join(", ", GetType().GetFields()
-            .Where(f => f.FieldType.IsValueType || f.FieldType == typeof(string))
+            .Where(f => f.DeclaringType != typeof(Object) && (f.FieldType.IsValueType || f.FieldType == typeof(string)))
             .Select(f => f.Name + "=" + f.GetValue(this))) + "}";
     }
 

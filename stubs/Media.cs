@@ -60,7 +60,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo();
 
-        internal override string Describe() => $"Animator{{speed={speed}, {string.Join(", ", bools.Select(b => b.Key + "=" + b.Value))}, triggers=[{string.Join(" ", triggers)}]}}";
+        internal override string Describe() => $"Animator{{speed={speed}{string.Concat(bools.Select(b => $", {b.Key}={b.Value}"))}, triggers=[{string.Join(" ", triggers)}]}}";
     }
 
     public class Camera : Behaviour
