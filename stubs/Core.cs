@@ -32,9 +32,9 @@ namespace UnityEngine
 
         internal Object Clone() => (Object)MemberwiseClone();
 
-        public static void Destroy(Object obj) => Engine.Destroy((obj as Component)?.gameObject ?? (GameObject)obj);
+        public static void Destroy(Object obj) => Engine.Destroy((GameObject)obj);
 
-        public static void DontDestroyOnLoad(Object target) => ((target as Component)?.gameObject ?? (GameObject)target).kept = true;
+        public static void DontDestroyOnLoad(Object target) => ((GameObject)target).kept = true;
 
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) => Engine.Instantiate(original, position);
 
