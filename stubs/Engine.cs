@@ -65,7 +65,7 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> InPlay() => objects.Where(o => o.active);
 
-        static IEnumerable<MonoBehaviour> Behaviours() => InPlay().SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
+        static IEnumerable<MonoBehaviour> Behaviours() => Object.FindObjectsOfType<MonoBehaviour>();
 
         /// <summary>
         /// The live object of that name, active or not.

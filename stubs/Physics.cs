@@ -45,7 +45,7 @@ namespace UnityEngine
         const float Slack = -0.0001f;
         static HashSet<(Collider2D, Collider2D)> overlaps = new HashSet<(Collider2D, Collider2D)>();
 
-        internal static IEnumerable<Collider2D> Colliders() => Engine.InPlay().SelectMany(o => o.components).OfType<Collider2D>().Where(c => c.enabled);
+        internal static IEnumerable<Collider2D> Colliders() => Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled);
 
         /// <summary>
         /// Whether the two boxes overlap, or lie within gap of each other where gap is positive.
@@ -107,7 +107,7 @@ namespace UnityEngine
         {
             List<Collider2D> all = Colliders().ToList();
             List<Collider2D> solids = all.Where(c => !c.isTrigger && c.GetComponent<Rigidbody2D>() == null).ToList();
-            foreach (Rigidbody2D body in Engine.InPlay().SelectMany(o => o.components).OfType<Rigidbody2D>().ToList())
+            foreach (Rigidbody2D body in Object.FindObjectsOfType<Rigidbody2D>())
             {
                 body.velocity.y -= 9.81f * body.gravityScale * dt;
                 Collider2D own = body.GetComponent<Collider2D>();

@@ -142,7 +142,8 @@ public class JobTests : Play
         Assert.True(HeroAnimator.GetBool("Aiming"));
         Act("Aim", 0f);
         Assert.Equal(-7f, Engine.Find("Arrow(Clone)").GetComponent<Rigidbody2D>().velocity.x);
-        Assert.Equal(1, Heard("loadBowSFX") * Heard("shootBowSFX"));
+        Assert.Equal(1, Heard("loadBowSFX"));
+        Assert.Equal(1, Heard("shootBowSFX"));
     }
 
     [Fact]
