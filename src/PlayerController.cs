@@ -55,6 +55,7 @@ public class PlayerController : MonoBehaviour
     [Header("Status")]
     bool isSlowed = false;
     bool isPoisoned = false;
+    Coroutine poisonRoutine;
     [SerializeField] float slowedSpeed = 1f;
     float normalSpeed;
     [SerializeField] float poisonInterval = 2f;
@@ -117,7 +118,7 @@ public class PlayerController : MonoBehaviour
         {
             // A resumed poison deals its first tick at once, as PoisonDamage damages before
             // waiting.
-            StartCoroutine(PoisonDamage());
+            poisonRoutine = StartCoroutine(PoisonDamage());
         }
 
         if (isSlowed)
@@ -454,12 +455,12 @@ public class PlayerController : MonoBehaviour
         GameManager.Instance.isPoisoned = true;
         GameManager.Instance.SavePlayerData();
 
-        StartCoroutine(PoisonDamage());
+        poisonRoutine = StartCoroutine(PoisonDamage());
     }
 
     IEnumerator PoisonDamage()
     {
-        // Ends once a potion clears isPoisoned; the next tick is checked after the current wait.
+        // Ends at 0 health; the poison potion stops it at once, so a new poison starts it afresh.
         while (isPoisoned && currentHealth > 0f)
         {
             TakeDamage(poisonDamage);
@@ -472,6 +473,7 @@ public class PlayerController : MonoBehaviour
         if (isPoisoned)
         {
             isPoisoned = false;
+            StopCoroutine(poisonRoutine);
             effect.SetPoisoned(false);
             GameManager.Instance.isPoisoned = false;
             GameManager.Instance.SavePlayerData();

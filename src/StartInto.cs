@@ -18,7 +18,7 @@ public class StartInto : MonoBehaviour
     {
         if (soundImage != null)
         {
-            soundImage.gameObject.SetActive(false);
+            soundImage.gameObject.SetActive(!GameManager.Instance.soundEffect);
         }
 
         if (howtoplayImage != null)

@@ -3,7 +3,7 @@ using UnityEngine;
 public class TreasureOpen : MonoBehaviour
 {
     /// <summary>
-    /// Local copy taken at Start; each chest increments its own copy, then writes it back.
+    /// Copy taken at Start; opening reads the GameManager's count again, so each chest adds to it.
     /// </summary>
     int treasures;
     Animator animator;
@@ -20,7 +20,7 @@ public class TreasureOpen : MonoBehaviour
         // isOpened makes each chest count only once, even if the player re-enters.
         if (other.CompareTag("Player") && !isOpened)
         {
-            treasures++;
+            treasures = GameManager.Instance.treasures + 1;
             animator.SetTrigger("Opened");
 
             if (GameManager.Instance.soundEffect)

@@ -114,6 +114,8 @@ namespace UnityEngine
         internal bool started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+
+        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(routine);
     }
 
     [AttributeUsage(AttributeTargets.Field)]

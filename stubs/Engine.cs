@@ -201,6 +201,8 @@ namespace UnityEngine
             return c;
         }
 
+        internal static void StopCoroutine(Coroutine routine) => routines.Remove(routine);
+
         internal static void Destroy(GameObject o) => dying.Add(o);
 
         static void Kill(GameObject o)
@@ -223,6 +225,10 @@ namespace UnityEngine
             {
                 Component k = (Component)c.Clone();
                 k.gameObject = copy;
+                if (k is MonoBehaviour b)
+                {
+                    b.awoken = b.started = false;
+                }
                 map[c] = k;
                 copy.components.Add(k);
             }

@@ -251,6 +251,7 @@ public class JobTests : Play
     public void Job16CoinsCountAndGoAndTheChestOpensOnce()
     {
         Level();
+        Object.Instantiate(Engine.Find("Chest"), new Vector3(7f, 0f, 0f), Quaternion.identity);
         WalkTo(3.5f);
         Assert.Equal(2, Manager.coins);
         Assert.Equal(2, PlayerPrefs.GetInt("Coins"));
@@ -263,6 +264,8 @@ public class JobTests : Play
         Assert.Equal(1, PlayerPrefs.GetInt("Treasures"));
         Assert.Equal(1, Engine.Find("Chest").GetComponent<Animator>().TriggerCount("Opened"));
         Assert.Equal(1, Heard("chestOpeningSFX"));
+        WalkTo(7f);
+        Assert.Equal(2, Manager.treasures);
     }
 
     [Fact]
