@@ -26,7 +26,7 @@ public class PlayAgain : MonoBehaviour
     {
         if (coinsText != null && enemiesText != null)
         {
-            got();
+            ShowTotals();
         }
     }
 
@@ -45,7 +45,7 @@ public class PlayAgain : MonoBehaviour
         SceneManager.LoadScene(1);
     }
 
-    void got()
+    void ShowTotals()
     {
         // The totals 21 and 18 are fixed text and do not change with level content.
         coinsText.text = $"{GameManager.Instance.coins} out of 21 coins collected";
