@@ -71,9 +71,9 @@ public class PlayerController : MonoBehaviour
 
     void Start()
     {
-        Vector3 playerData = GameManager.Instance.LoadPlayerPosition();
+        Vector3 savedPosition = GameManager.Instance.LoadPlayerPosition();
         // Only the saved height is restored; x and z keep the position placed in the scene.
-        transform.position = new Vector3(transform.position.x, playerData.y, transform.position.z);
+        transform.position = new Vector3(transform.position.x, savedPosition.y, transform.position.z);
 
         if (GameManager.Instance.soundEffect)
         {
