@@ -511,7 +511,6 @@ public class PlayerController : MonoBehaviour
         yield return new WaitForSeconds(2f);
 
         GameManager.Instance.ResetPlayerData();
-        int currentSceneIndex = SceneManager.GetActiveScene().buildIndex;
         // Always loads build index 1, whatever the current scene is.
         SceneManager.LoadScene(1);
     }
