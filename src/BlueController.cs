@@ -68,13 +68,10 @@ public class BlueController : MonoBehaviour
 
     void IsAtPlatformEdge()
     {
-        Vector2 direction = Vector2.down;
-        float distance = groundCheckDistance;
-
         // Casts down from just past the leading bottom corner; with extents.x 0.5 moving right,
         // origin x is position.x + 0.51.
         Vector2 raycastOrigin = new Vector2(transform.position.x + Mathf.Sign(moveSpeed) * (boxCollider.bounds.extents.x + 0.01f), transform.position.y - boxCollider.bounds.extents.y);
-        RaycastHit2D hit = Physics2D.Raycast(raycastOrigin, direction, distance, groundLayer);
+        RaycastHit2D hit = Physics2D.Raycast(raycastOrigin, Vector2.down, groundCheckDistance, groundLayer);
 
         // No ground under the leading corner means a drop ahead, so the enemy turns back.
         if (hit.collider == null)

@@ -65,11 +65,8 @@ public class GreenController : MonoBehaviour
     /// </summary>
     void IsAtPlatformEdge()
     {
-        Vector2 direction = Vector2.down;
-        float distance = groundCheckDistance;
-
         Vector2 raycastOrigin = new Vector2(transform.position.x + Mathf.Sign(moveSpeed) * (boxCollider.bounds.extents.x + 0.01f), transform.position.y - boxCollider.bounds.extents.y);
-        RaycastHit2D hit = Physics2D.Raycast(raycastOrigin, direction, distance, groundLayer);
+        RaycastHit2D hit = Physics2D.Raycast(raycastOrigin, Vector2.down, groundCheckDistance, groundLayer);
 
         if (hit.collider == null)
         {
