@@ -129,6 +129,6 @@ public class GameManager : MonoBehaviour
         enemies = 0;
         playerYPosition = 0f;
         SavePlayerData();
-        SavePlayerPosition(new Vector3(0, 0, 0));
+        SavePlayerPosition(Vector3.zero);
     }
 }
