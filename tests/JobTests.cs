@@ -4,12 +4,12 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job of shared/jobs.md, through the example's scenes as a player reaches it.
+/// One test a job of shared/jobs.md, in its order, through the example's scenes as a player reaches it.
 /// </summary>
 public class JobTests : Play
 {
     [Fact]
-    public void Job01IntroFadesInHoldsFadesOutThenLoadsTheTitle()
+    public void IntroFadesInHoldsFadesOutThenLoadsTheTitle()
     {
         Engine.Wait(0.75f);
         Assert.InRange(Image("Fade").color.a, 0.3f, 0.7f);
@@ -22,7 +22,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job02ContinueKeepsSavedDataAcrossARestartAndStartResetsIt()
+    public void ContinueKeepsSavedDataAcrossARestartAndStartResetsIt()
     {
         PlayerPrefs.SetInt("Coins", 7);
         PlayerPrefs.Save();
@@ -41,7 +41,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job03SoundTogglesMuteAndItsIconAndMutedGamePlaysNoEffect()
+    public void SoundTogglesMuteAndItsIconAndMutedGamePlaysNoEffect()
     {
         Title();
         Click("Sound");
@@ -57,7 +57,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job04HowToPlaySwapsTheButtonsForTheHelpAndExitUndoesIt()
+    public void HowToPlaySwapsTheButtonsForTheHelpAndExitUndoesIt()
     {
         string[] buttons = { "Start", "Continue", "HowToPlay" };
         Title();
@@ -70,7 +70,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job05QuitSavesAndQuits()
+    public void QuitSavesAndQuits()
     {
         Title();
         Click("Quit");
@@ -79,7 +79,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job06StorylinePlaysItsSoundAndNextLoadsLevel1()
+    public void StorylinePlaysItsSoundAndNextLoadsLevel1()
     {
         Title();
         Click("Start");
@@ -89,7 +89,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job07HeroRunsBothWaysFacingItsRunAndJumpsOnlyFromTheGround()
+    public void HeroRunsBothWaysFacingItsRunAndJumpsOnlyFromTheGround()
     {
         Level();
         Act("Move", 1f, 0f);
@@ -109,7 +109,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job08LadderClimbsHangsStillAndLetsGo()
+    public void LadderClimbsHangsStillAndLetsGo()
     {
         Level();
         WalkTo(-2f);
@@ -128,7 +128,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job09BowFiresOnAimReleaseTheWayTheHeroFacesAndNotWithoutIt()
+    public void BowFiresOnAimReleaseTheWayTheHeroFacesAndNotWithoutIt()
     {
         Level();
         Shoot();
@@ -147,7 +147,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job10ArrowsDamageAndKillAnEnemyAndStopAtGround()
+    public void ArrowsDamageAndKillAnEnemyAndStopAtGround()
     {
         Level();
         Act("Move", -1f, 0f);
@@ -175,7 +175,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job11EnemiesTurnAtTheEndOfTheirGroundAndAtWalls()
+    public void EnemiesTurnAtTheEndOfTheirGroundAndAtWalls()
     {
         Level();
         Transform red = Engine.Find("Red Enemy").transform;
@@ -186,7 +186,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job12RedEnemyTouchCostsFiveHealthOnTheHudAndSaved()
+    public void RedEnemyTouchCostsFiveHealthOnTheHudAndSaved()
     {
         Level();
         Act("Move", -1f, 0f);
@@ -198,7 +198,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job13BlueEnemyTouchSlowsForFiveSeconds()
+    public void BlueEnemyTouchSlowsForFiveSeconds()
     {
         Level();
         Act("Move", 1f, 0f);
@@ -219,7 +219,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job14GreenEnemyPoisonsUntilThePoisonPotion()
+    public void GreenEnemyPoisonsUntilThePoisonPotion()
     {
         Level();
         Act("Move", 1f, 0f);
@@ -237,7 +237,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job15HealthPotionGivesFifty()
+    public void HealthPotionGivesFifty()
     {
         PlayerPrefs.SetFloat("CurrentHealth", 30f);
         Level("Continue");
@@ -248,7 +248,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job16CoinsCountAndGoAndTheChestOpensOnce()
+    public void CoinsCountAndGoAndTheChestOpensOnce()
     {
         Level();
         Object.Instantiate(Engine.Find("Chest"), new Vector3(7f, 0f, 0f), Quaternion.identity);
@@ -269,7 +269,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job17ExitWithTheChestsTreasureSavesThePositionAndLoadsLevel2()
+    public void ExitWithTheChestsTreasureSavesThePositionAndLoadsLevel2()
     {
         Level();
         WalkTo(-4f);
@@ -281,7 +281,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job18NextLevelStartsAtTheSavedHeightHealthPoisonAndSlow()
+    public void NextLevelStartsAtTheSavedHeightHealthPoisonAndSlow()
     {
         ExitLevel1();
         Assert.InRange(Hero.transform.position.y, 0.4f, 0.5f);
@@ -297,7 +297,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job19SpikesKillOnceThenTheTitleLoadsWithDataReset()
+    public void SpikesKillOnceThenTheTitleLoadsWithDataReset()
     {
         Level();
         Animator hero = HeroAnimator;
@@ -315,7 +315,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job20MenuKeyShowsAndHidesTheMenuAndEachButtonDoesItsPart()
+    public void MenuKeyShowsAndHidesTheMenuAndEachButtonDoesItsPart()
     {
         string[] buttons = { "Menu", "MainMenuButton", "QuitButton", "SoundButton" };
         Level();
@@ -334,7 +334,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job21PauseStopsTimeButtonsAndAllInputButPause()
+    public void PauseStopsTimeButtonsAndAllInputButPause()
     {
         Level();
         Act("Menu", 1f);
@@ -355,7 +355,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job22MushroomSoundsWhileTouched()
+    public void MushroomSoundsWhileTouched()
     {
         Level();
         WalkTo(5f);
@@ -370,7 +370,7 @@ public class JobTests : Play
     [Theory]
     [InlineData("Replay")]
     [InlineData("MainMenu")]
-    public void Job23WinScreenCountsAndItsButtonsResetAndLoadTheTitle(string button)
+    public void WinScreenCountsAndItsButtonsResetAndLoadTheTitle(string button)
     {
         ExitLevel1();
         WalkTo(-4f);
